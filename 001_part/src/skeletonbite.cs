@@ -21,7 +21,7 @@ public class skeletonbite : MonoBehaviour
 
         Vector3 dir = (player.transform.position - transform.position);
         // While paused or game over, idle plays unless death is already running, and
-        // playattackanim is cleared.
+        // playattackanim is cleared, so the enemy does not attack.
         if (GameManager.isPause || GameManager.GameOver)
         {
             if (!animation.IsPlaying(deathAnim.name))
@@ -45,7 +45,7 @@ public class skeletonbite : MonoBehaviour
             Debug.DrawRay(hit.point, reflectVec, Color.green);
             if (hit.collider.tag == ("Player"))
             {
-                if (!stopvampireraycast)
+                if (!stopvampireraycast && playattackanim)
                 {
                     // Turns toward the player, then keeps only yaw so the enemy stays upright.
                     transform.rotation = Quaternion.Slerp(transform.rotation, Quaternion.LookRotation(player.transform.position - transform.position), Time.deltaTime * 9);
