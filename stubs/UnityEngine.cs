@@ -104,7 +104,6 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() => components.OfType<T>().FirstOrDefault();
-        public Component GetComponent(Type type) => components.FirstOrDefault(type.IsInstanceOfType);
         public T[] GetComponentsInChildren<T>() => Tree().Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
         internal IEnumerable<GameObject> Tree() => transform.children.SelectMany(c => c.gameObject.Tree()).Prepend(this);
 
@@ -118,7 +117,7 @@ namespace UnityEngine
         public string tag => gameObject.tag;
         public Animation animation => gameObject.animation;
         public AudioSource audio => gameObject.audio;
-        public Component GetComponent(Type type) => gameObject.GetComponent(type);
+        public T GetComponent<T>() => gameObject.GetComponent<T>();
     }
 
     public class Behaviour : Component
@@ -162,6 +161,7 @@ namespace UnityEngine
     public record struct Vector3(float x, float y, float z)
     {
         public static Vector3 zero => default;
+        public static Vector3 up => new(0, 1, 0);
         public float magnitude => MathF.Sqrt(x * x + y * y + z * z);
         public Vector3 normalized => this / magnitude;
 
@@ -352,6 +352,11 @@ namespace UnityEngine
     public static class Screen
     {
         public static int sleepTimeout;
+    }
+
+    public static class SleepTimeout
+    {
+        public const int NeverSleep = -1;
     }
 
     public enum Color { red, green, blue }

@@ -27,7 +27,7 @@ public class FPSInputController : MonoBehaviour
 
 	public virtual void Awake ()
 	{
-		motor = GetComponent(typeof(CharacterMotor)) as CharacterMotor;
+		motor = GetComponent<CharacterMotor>();
 	}
 	
 	// Use this for initialization
@@ -36,8 +36,8 @@ public class FPSInputController : MonoBehaviour
         // These statics outlive a scene reload, so they are reset here.
         isMove = true;
         changeColor = false;
-         c = GetComponent(typeof(CharacterController)) as CharacterController;
-         Screen.sleepTimeout = -1;
+         c = GetComponent<CharacterController>();
+         Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
 	}
 
@@ -83,8 +83,7 @@ public class FPSInputController : MonoBehaviour
                            
                         if (Physics.Raycast(ray,out hit, 5f))
                            {
-                               Vector3 vec = cam.transform.position;
-                               Debug.DrawLine(vec,hit.point,Color.blue);
+                               Debug.DrawLine(cam.transform.position,hit.point,Color.blue);
                                
                                
                             

@@ -37,13 +37,13 @@ public class skeletonbite : MonoBehaviour
         }
         // Casts three units from one unit above the pivot toward the player, so it only reacts
         // when the player is close and nothing blocks the line.
-        if (Physics.Raycast(transform.position + new Vector3(0, 1, 0), dir, out hit, 3))
+        if (Physics.Raycast(transform.position + Vector3.up, dir, out hit, 3))
         {
             Vector3 incomingVec = hit.point - transform.position;
             Vector3 reflectVec = Vector3.Reflect(incomingVec, hit.normal);
             Debug.DrawLine(transform.position, hit.point, Color.red);
             Debug.DrawRay(hit.point, reflectVec, Color.green);
-            if (hit.collider.tag == ("Player"))
+            if (hit.collider.tag == "Player")
             {
                 if (!stopvampireraycast && playattackanim)
                 {
@@ -55,7 +55,7 @@ public class skeletonbite : MonoBehaviour
                     print("m hitting player");
                     // Health drops by 2.5 on every frame the ray hits the player, so the damage
                     // rate depends on frame rate.
-                    GameManager.MAX_HEALTH -= 2.5f; ;
+                    GameManager.MAX_HEALTH -= 2.5f;
                 }
             }
             else

@@ -39,11 +39,10 @@ public class walknstop : MonoBehaviour
                 ray = Camera.main.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0));
                 if (Physics.Raycast(ray, out hit,5))
                 {
-                    Vector3 startpos = cam.transform.position;
-                    Debug.DrawLine(startpos, hit.point, Color.blue);
+                    Debug.DrawLine(cam.transform.position, hit.point, Color.blue);
 
                     //walk or stop
-                    if (hit.collider.tag == ("bridges"))
+                    if (hit.collider.tag == "bridges")
                     {
                         // Toggles only when the last bridge hit was more than two frames ago, so
                         // holding the gaze on a bridge flips isMove once.
