@@ -20,7 +20,7 @@ public class FPSInputController : MonoBehaviour
      [NonSerialized]
      public static bool isMove = true;
     
-    CharacterController c;
+    CharacterController controller;
     public GameObject vampireUndead, vampireUndead2, myPlane, myPlane2;
     public AudioClip vampireSound;
     public GameObject eric2;
@@ -36,7 +36,7 @@ public class FPSInputController : MonoBehaviour
         // These statics outlive a scene reload, so they are reset here.
         isMove = true;
         changeColor = false;
-         c = GetComponent<CharacterController>();
+         controller = GetComponent<CharacterController>();
          Screen.sleepTimeout = SleepTimeout.NeverSleep;
 		
 	}
@@ -230,23 +230,23 @@ public class FPSInputController : MonoBehaviour
 	vampireUndead2. gameObject . animation.Play("idleArmed",PlayMode. StopAll);
 	}
 	
-	public virtual void OnTriggerEnter( Collider cn  ){
+	public virtual void OnTriggerEnter( Collider other  ){
 		
 		
-		 if ( cn . gameObject . name == "vampiretrigger") {
+		 if ( other . gameObject . name == "vampiretrigger") {
             vampireUndead.SetActive(true);
             // Deactivating the trigger makes each reveal happen only once.
-            cn.gameObject.SetActive(false);
+            other.gameObject.SetActive(false);
         }
-        if (cn.gameObject.name == "creatureTrigger") {
+        if (other.gameObject.name == "creatureTrigger") {
             vampireUndead2.SetActive(true);
-            cn.gameObject.SetActive(false);
+            other.gameObject.SetActive(false);
             audio.PlayOneShot(vampireSound, 2);
             Invoke("playidleAnim", 5);
         }
         // Raises or lowers how steep a slope the CharacterController can climb.
-        if (cn.gameObject.name == "trigger") c.slopeLimit = 80;
-        if (cn.gameObject.name == "trigger2") c.slopeLimit = 60;
+        if (other.gameObject.name == "trigger") controller.slopeLimit = 80;
+        if (other.gameObject.name == "trigger2") controller.slopeLimit = 60;
 		
 		
 		

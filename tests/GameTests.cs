@@ -4,7 +4,7 @@ using Xunit;
 // The stand-in keeps one static scene.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobsTests
+public class GameTests
 {
     static readonly AnimationClip attack = new() { name = "attack" }, death = new() { name = "death" },
         roar = new() { name = "roar" }, idle = new() { name = "idle" };
