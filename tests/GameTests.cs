@@ -195,7 +195,7 @@ public class GameTests
         Engine.Run(50);
         Assert.Equal((0, .16f), (motor.inputMoveDirection.x, MathF.Round(motor.inputMoveDirection.z, 4)));
         Assert.InRange(player.transform.position.z, .9f, .96f);
-        Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
+        Assert.Equal(-1, Screen.sleepTimeout);
         Input.axes["Horizontal"] = 1;
         Engine.Run();
         Assert.Equal(1 / MathF.Sqrt(1.16f), motor.inputMoveDirection.x, 4);
